@@ -1,0 +1,7 @@
+namespace DataServer.Data
+{
+    public interface IDbMeta
+    {
+        string Name { get; set; }
+    }
+}

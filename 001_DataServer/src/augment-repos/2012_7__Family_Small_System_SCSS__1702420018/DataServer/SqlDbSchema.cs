@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Data;
+using DataServer.Data;
+using System;
+
+namespace DataServer
+{
+    class SqlDbSchema
+    {
+        public static List<Table> GetTables(IDataBase db)
+        {
+            SqlConnection connect = new SqlConnection(db.ConnectionString);
+            try
+            {
+                connect.Open();
+                DataTable tableSchema = connect.GetSchema("Tables", new String[] { null, null, null, "base table" });
+                List<Table> tables = new List<Table>();
+
+                foreach (DataRow row in tableSchema.Rows)
+                {
+                    Table table = new Table();
+                    table.DataBase = db;
+                    table.Name = Convert.ToString(row["table_name"]);
+                    tables.Add(table);
+                }
+                return tables;
+            }
+            finally
+            {
+                if (connect != null)
+                    connect.Dispose();
+            }
+        }
+        public static List<View> GetViews(IDataBase db)
+        {
+            SqlConnection connect = new SqlConnection(db.ConnectionString);
+            try
+            {
+                connect.Open();
+                DataTable tableSchema = connect.GetSchema("Tables", new String[] { null, null, null, "view" });
+                List<View> views = new List<View>();
+
+                foreach (DataRow row in tableSchema.Rows)
+                {
+                    View view = new View();
+                    view.DataBase = db;
+                    view.Name = Convert.ToString(row["table_name"]);
+                    views.Add(view);
+                }
+                return views;
+            }
+            finally
+            {
+                if (connect != null)
+                    connect.Dispose();
+            }
+        }
+
+        public static List<Procedure> GetProcedures(IDataBase db)
+        {
+            SqlConnection connect = new SqlConnection(db.ConnectionString);
+            try
+            {
+                connect.Open();
+                DataTable tableSchema = connect.GetSchema("Procedures");
+                List<Procedure> procedures = new List<Procedure>();
+
+                foreach (DataRow row in tableSchema.Rows)
+                {
+                    String type = Convert.ToString(row["routine_type"]).ToLower();
+                    if (type == "procedure")
+                    {
+                        Procedure procedure = new Procedure();
+                        procedure.DataBase = db;
+                        procedure.Name = Convert.ToString(row["routine_name"]);
+                        procedures.Add(procedure);
+                    }
+                }
+                return procedures;
+            }
+            finally
+            {
+                if (connect != null)
+                    connect.Dispose();
+            }
+        }
+
+        public static List<Function> GetFunctions(IDataBase db)
+        {
+            SqlConnection connect = new SqlConnection(db.ConnectionString);
+            try
+            {
+                connect.Open();
+                DataTable tableSchema = connect.GetSchema("Procedures");
+                List<Function> functions = new List<Function>();
+
+                foreach (DataRow row in tableSchema.Rows)
+                {
+                    String type = Convert.ToString(row["routine_type"]).ToLower();
+                    if (type == "function")
+                    {
+                        Function function = new Function();
+                        function.DataBase = db;
+                        function.Name = Convert.ToString(row["routine_name"]);
+                        functions.Add(function);
+                    }
+                }
+                return functions;
+            }
+            finally
+            {
+                if (connect != null)
+                    connect.Dispose();
+            }
+        }
+
+        public static List<Column> GetColumns(Table table)
+        {
+            SqlConnection connect = new SqlConnection(table.DataBase.ConnectionString);
+            try
+            {
+                connect.Open();
+                DataTable tableSchema = connect.GetSchema("Columns", new String[] { null, null, table.Name, null });
+                List<Column> columns = new List<Column>();
+
+                foreach (DataRow row in tableSchema.Rows)
+                {
+                    Column column = new Column();
+                    column.Table = table;
+                    column.Name = Convert.ToString(row["column_name"]);
+                    columns.Add(column);
+                }
+                return columns;
+            }
+            finally
+            {
+                if (connect != null)
+                    connect.Dispose();
+            }
+        }
+
+        public static List<Item> GetItems(View view)
+        {
+            SqlConnection connect = new SqlConnection(view.DataBase.ConnectionString);
+            try
+            {
+                connect.Open();
+                DataTable tableSchema = connect.GetSchema("Columns", new String[] { null, null, view.Name, null });
+                List<Item> items = new List<Item>();
+
+                foreach (DataRow row in tableSchema.Rows)
+                {
+                    Item item = new Item();
+                    item.View = view;
+                    item.Name = Convert.ToString(row["column_name"]);
+                    items.Add(item);
+                }
+                return items;
+            }
+            finally
+            {
+                if (connect != null)
+                    connect.Dispose();
+            }
+        }
+
+        public static List<Parameter> GetParameters(Procedure procedure)
+        {
+            SqlConnection connect = new SqlConnection(procedure.DataBase.ConnectionString);
+            try
+            {
+                connect.Open();
+                DataTable tableSchema = connect.GetSchema("ProcedureParameters", new String[] { null, null, procedure.Name, null });
+                List<Parameter> parameters = new List<Parameter>();
+
+                foreach (DataRow row in tableSchema.Rows)
+                {
+                    Parameter parameter = new Parameter();
+                    parameter.Procedure = procedure;
+                    parameter.Name = Convert.ToString(row["parameter_name"]);
+                    parameters.Add(parameter);
+                }
+                return parameters;
+            }
+            finally
+            {
+                if (connect != null)
+                    connect.Dispose();
+            }
+        }
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using Utility.Data;
+
+namespace Utility
+{
+    public class DbSchema
+    {
+        public static List<Table> GetTables(DataBase db)
+        {
+            DbProviderFactory factory = DbProviderFactories.GetFactory(db.ProviderName);
+            using (DbConnection conn = factory.CreateConnection())
+            {
+                conn.ConnectionString = db.ConnectionString;
+                conn.Open();
+                DataTable schemaTable = conn.GetSchema("Tables",new string[] { null, null, null, "base table" });
+                List<Table> list = new List<Table>();
+                foreach (DataRow row in schemaTable.Rows)
+                {
+                    Table table = new Table();
+                    table.DataBase = db;
+                    table.Name = Convert.ToString(row["table_name"]);
+                    list.Add(table);
+                }
+                return list;
+            }
+        }
+
+        public static List<View> GetViews(DataBase db)
+        {
+
+            DbProviderFactory factory = DbProviderFactories.GetFactory(db.ProviderName);
+            using (DbConnection conn = factory.CreateConnection())
+            {
+                conn.ConnectionString = db.ConnectionString;
+                conn.Open();
+                DataTable schemaTable = conn.GetSchema("Tables", new string[] { null, null, null, "view" });
+                List<View> list = new List<View>();
+                foreach (DataRow row in schemaTable.Rows)
+                {
+                    View view = new View();
+                    view.DataBase = db;
+                    view.Name = Convert.ToString(row["table_name"]);
+                    list.Add(view);
+                }
+                return list;
+            }
+        }
+
+        public static List<Column> GetColumns(Table table)
+        {
+            DbProviderFactory factory = DbProviderFactories.GetFactory(table.DataBase.ProviderName);
+            using (DbConnection conn = factory.CreateConnection())
+            {
+                conn.ConnectionString = table.DataBase.ConnectionString;
+                DbCommand cmd = factory.CreateCommand();
+                cmd.Connection = conn;
+                cmd.CommandText = string.Format("select * from [{0}]", (table.Name ?? string.Empty).Replace("]", "]]"));
+                conn.Open();
+                DbDataReader reader = cmd.ExecuteReader(CommandBehavior.SchemaOnly);
+                DataTable schemaTable = new DataTable();
+                schemaTable.Load(reader);
+                List<Column> list = new List<Column>();
+                foreach (DataColumn col in schemaTable.Columns)
+                {
+                    Column column = new Column();
+                    column.Table = table;
+                    column.Name = col.ColumnName;
+                    list.Add(column);
+                }
+                return list;
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using Utility.Data;
+
+namespace Utility
+{
+    public class Server
+    {
+        private List<DataBase> dataBases = new List<DataBase>();
+
+        public List<DataBase> DataBases { get { return new List<DataBase>(dataBases); } }
+
+        public string Name { get; set; }
+
+        public void AddDataBase(ConnectionInfo info)
+        {
+
+        }
+    }
+}
