@@ -2,12 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Data.OleDb;
+using System.Data.SqlClient;
+using Oracle.ManagedDataAccess.Client;
 using Utility.Data;
 
 namespace Utility
 {
     public class DbSchema
     {
+        // .NET registers no provider names: register the three that the DataBase classes name.
+        static DbSchema()
+        {
+            DbProviderFactories.RegisterFactory("System.Data.SqlClient", SqlClientFactory.Instance);
+            DbProviderFactories.RegisterFactory("System.Data.OleDb", OleDbFactory.Instance);
+            DbProviderFactories.RegisterFactory("Oracle.ManagedDataAccess.Client", OracleClientFactory.Instance);
+        }
+
         public static List<Table> GetTables(DataBase db)
         {
             DbProviderFactory factory = DbProviderFactories.GetFactory(db.ProviderName);
@@ -15,7 +26,8 @@ namespace Utility
             {
                 conn.ConnectionString = db.ConnectionString;
                 conn.Open();
-                DataTable schemaTable = conn.GetSchema("Tables",new string[] { null, null, null, "base table" });
+                string tableType = db is OleDbDataBase ? "table" : "base table";
+                DataTable schemaTable = conn.GetSchema("Tables",new string[] { null, null, null, tableType });
                 List<Table> list = new List<Table>();
                 foreach (DataRow row in schemaTable.Rows)
                 {

@@ -13,7 +13,12 @@ namespace Utility
 
         public void AddDataBase(ConnectionInfo info)
         {
-
+            switch (info.dbType)
+            {
+                case DataBaseType.SQLServer: dataBases.Add(new SqlDataBase(info)); break;
+                case DataBaseType.Oracle: dataBases.Add(new OracleDataBase(info)); break;
+                case DataBaseType.OleDb: dataBases.Add(new OleDbDataBase(info)); break;
+            }
         }
     }
 }

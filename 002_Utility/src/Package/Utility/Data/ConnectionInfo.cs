@@ -1,3 +1,6 @@
+using System.Data.SqlClient;
+using Oracle.ManagedDataAccess.Client;
+
 namespace Utility.Data
 {
     public class ConnectionInfo
@@ -17,11 +20,19 @@ namespace Utility.Data
         OleDb,
     }
 
-    internal class SqlDataBase
+    internal class SqlDataBase : DataBase
     {
+        public SqlDataBase(ConnectionInfo info)
+        {
+            Initialize(info, "System.Data.SqlClient", new SqlConnectionStringBuilder());
+        }
     }
 
-    internal class OracleDataBase
+    internal class OracleDataBase : DataBase
     {
+        public OracleDataBase(ConnectionInfo info)
+        {
+            Initialize(info, "Oracle.ManagedDataAccess.Client", new OracleConnectionStringBuilder());
+        }
     }
 }

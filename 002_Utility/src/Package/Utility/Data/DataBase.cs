@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data.Common;
 
 namespace Utility.Data
 {
@@ -31,6 +32,18 @@ namespace Utility.Data
                     views = DbSchema.GetViews(this);
                 return new List<View>(views);
             }
+        }
+
+        // The connection from DataSource, UserName, Password and PersistSecurityInfo, named after DataSource.
+        protected void Initialize(ConnectionInfo info, string providerName, DbConnectionStringBuilder builder)
+        {
+            ProviderName = providerName;
+            builder.Add("Data Source", info.DataSource);
+            builder.Add("User ID", info.UserName);
+            builder.Add("Password", info.Password);
+            builder.Add("Persist Security Info", info.PersistSecurityInfo);
+            ConnectionString = builder.ConnectionString;
+            Name = info.DataSource;
         }
     }
 }

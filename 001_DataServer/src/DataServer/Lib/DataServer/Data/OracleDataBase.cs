@@ -16,7 +16,9 @@ namespace DataServer.Data
 
         public OracleDataBase(ConnectionInfo info)
         {
-
+            this.ProviderName = "Oracle.ManagedDataAccess.Client";
+            BuildConnectionString(info);
+            this.DataBaseType = info.dbType;
         }
 
         public string Name

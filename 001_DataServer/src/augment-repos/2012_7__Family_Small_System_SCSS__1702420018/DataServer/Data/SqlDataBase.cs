@@ -45,12 +45,33 @@ namespace DataServer.Data
         {
             switch (info.dbType)
             {
+                case DataBaseType.SQLServer:
+                    BuildSQLServerConnectionString(info);
+                    break;
                 case DataBaseType.SQLExpress:
                     BuildSQLExpressConnectionString(info);
                     break;
                 default:
                     break;
             }
+        }
+
+        private void BuildSQLServerConnectionString(ConnectionInfo info)
+        {
+            SqlConnectionStringBuilder connectionString = new SqlConnectionStringBuilder();
+            connectionString.DataSource = info.DataSource;
+            connectionString.InitialCatalog = info.DbName;
+            Name = info.DbName;
+            if (NeedValidate(info))
+            {
+                connectionString.UserID = info.UserName;
+                connectionString.Password = info.Password;
+            }
+            else
+            {
+                connectionString.IntegratedSecurity = true;
+            }
+            ConnectionString = connectionString.ConnectionString;
         }
 
         private void BuildSQLExpressConnectionString(ConnectionInfo info)
