@@ -33,7 +33,6 @@ namespace System.Data.OleDb
 
         public bool PersistSecurityInfo
         {
-            get { return Convert.ToBoolean(Get("Persist Security Info")); }
             set { this["Persist Security Info"] = value; }
         }
 
