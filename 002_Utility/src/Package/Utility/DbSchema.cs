@@ -27,7 +27,10 @@ namespace Utility
                 conn.ConnectionString = db.ConnectionString;
                 conn.Open();
                 string tableType = db is OleDbDataBase ? "table" : "base table";
-                DataTable schemaTable = conn.GetSchema("Tables",new string[] { null, null, null, tableType });
+                // Oracle's Tables takes two restrictions, owner and table name, and holds tables only.
+                DataTable schemaTable = db is OracleDataBase
+                    ? conn.GetSchema("Tables", new string[] { new OracleConnectionStringBuilder(db.ConnectionString).UserID.ToUpper(), null })
+                    : conn.GetSchema("Tables",new string[] { null, null, null, tableType });
                 List<Table> list = new List<Table>();
                 foreach (DataRow row in schemaTable.Rows)
                 {
@@ -48,13 +51,16 @@ namespace Utility
             {
                 conn.ConnectionString = db.ConnectionString;
                 conn.Open();
-                DataTable schemaTable = conn.GetSchema("Tables", new string[] { null, null, null, "view" });
+                // Oracle keeps views in their own collection, restricted by owner and view name.
+                DataTable schemaTable = db is OracleDataBase
+                    ? conn.GetSchema("Views", new string[] { new OracleConnectionStringBuilder(db.ConnectionString).UserID.ToUpper(), null })
+                    : conn.GetSchema("Tables", new string[] { null, null, null, "view" });
                 List<View> list = new List<View>();
                 foreach (DataRow row in schemaTable.Rows)
                 {
                     View view = new View();
                     view.DataBase = db;
-                    view.Name = Convert.ToString(row["table_name"]);
+                    view.Name = Convert.ToString(row[db is OracleDataBase ? "view_name" : "table_name"]);
                     list.Add(view);
                 }
                 return list;
@@ -69,7 +75,10 @@ namespace Utility
                 conn.ConnectionString = table.DataBase.ConnectionString;
                 DbCommand cmd = factory.CreateCommand();
                 cmd.Connection = conn;
-                cmd.CommandText = string.Format("select * from [{0}]", (table.Name ?? string.Empty).Replace("]", "]]"));
+                // Oracle quotes names in double quotes; the others take brackets.
+                cmd.CommandText = table.DataBase is OracleDataBase
+                    ? string.Format("select * from \"{0}\"", (table.Name ?? string.Empty).Replace("\"", "\"\""))
+                    : string.Format("select * from [{0}]", (table.Name ?? string.Empty).Replace("]", "]]"));
                 conn.Open();
                 DbDataReader reader = cmd.ExecuteReader(CommandBehavior.SchemaOnly);
                 DataTable schemaTable = new DataTable();
