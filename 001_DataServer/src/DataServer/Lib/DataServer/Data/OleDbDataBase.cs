@@ -44,8 +44,6 @@ namespace DataServer.Data
 
         private void BuildConnectionString(ConnectionInfo info)
         {
-            OleDbConnectionStringBuilder connectionString = new OleDbConnectionStringBuilder();
-
             switch (info.dbType)
             {
                 case DataBaseType.Access:
