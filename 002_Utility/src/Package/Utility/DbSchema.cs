@@ -27,9 +27,9 @@ namespace Utility
                 conn.ConnectionString = db.ConnectionString;
                 conn.Open();
                 string tableType = db is OleDbDataBase ? "table" : "base table";
-                // Oracle's Tables takes two restrictions, owner and table name, and holds tables only.
+                // Oracle's Tables holds tables only.
                 DataTable schemaTable = db is OracleDataBase
-                    ? conn.GetSchema("Tables", new string[] { new OracleConnectionStringBuilder(db.ConnectionString).UserID.ToUpper(), null })
+                    ? conn.GetSchema("Tables", OracleRestrictions(db))
                     : conn.GetSchema("Tables",new string[] { null, null, null, tableType });
                 List<Table> list = new List<Table>();
                 foreach (DataRow row in schemaTable.Rows)
@@ -51,9 +51,9 @@ namespace Utility
             {
                 conn.ConnectionString = db.ConnectionString;
                 conn.Open();
-                // Oracle keeps views in their own collection, restricted by owner and view name.
+                // Oracle keeps views in their own collection.
                 DataTable schemaTable = db is OracleDataBase
-                    ? conn.GetSchema("Views", new string[] { new OracleConnectionStringBuilder(db.ConnectionString).UserID.ToUpper(), null })
+                    ? conn.GetSchema("Views", OracleRestrictions(db))
                     : conn.GetSchema("Tables", new string[] { null, null, null, "view" });
                 List<View> list = new List<View>();
                 foreach (DataRow row in schemaTable.Rows)
@@ -65,6 +65,12 @@ namespace Utility
                 }
                 return list;
             }
+        }
+
+        // Oracle's restrictions are the owner, then the object's name: the owner is the connecting user.
+        private static string[] OracleRestrictions(DataBase db)
+        {
+            return new string[] { new OracleConnectionStringBuilder(db.ConnectionString).UserID.ToUpper(), null };
         }
 
         public static List<Column> GetColumns(Table table)
